@@ -126,8 +126,7 @@ internal class TibcoPI
     {
         try
         {
-            string val = System.Text.Encoding.UTF8.GetString((byte[])value.Value);
-            return val;
+            return System.Text.Encoding.UTF8.GetString((byte[])value.Value);
         }
         catch (Exception)
         {
@@ -152,10 +151,9 @@ internal class TibcoPI
 
     public static string s_EncodeBase64(string source)
     {
-        string dest;
         byte[] bytes = System.Text.Encoding.UTF8.GetBytes(source);
 
-        dest = null;
+        string dest = null;
         try
         {
             dest = System.Convert.ToBase64String(bytes);
